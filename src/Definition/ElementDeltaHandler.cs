@@ -1,0 +1,5 @@
+namespace XMLPrinter.DOM.Definition
+{
+    internal delegate void ElementDeltaHandler(object sender, VectorEventArgs e);
+
+}

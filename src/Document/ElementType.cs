@@ -1,0 +1,9 @@
+namespace XMLPrinter.DOM.Document
+{
+    public enum ElementType
+    {
+        Text, 
+        Path, 
+        Image
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace XMLPrinter.DOM
+{
+    public class IdEventArgs : EventArgs
+    {
+        private readonly string mIdentifier;
+
+        public IdEventArgs( string identifier )
+        {
+            mIdentifier = identifier;
+        }
+
+        /// <summary>
+        /// Returns identifier of event.
+        /// </summary>
+        public string Identifier
+        {
+            get { return mIdentifier; }
+        }
+        
+    }
+}

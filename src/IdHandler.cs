@@ -1,0 +1,4 @@
+namespace XMLPrinter.DOM
+{
+    public delegate void IdHandler(object sender, IdEventArgs e);
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace XMLPrinter.DOM
+{
+    public class IdPosEventArgs : EventArgs
+    {
+        public readonly string id;
+        public readonly int index;
+        public IdPosEventArgs(string id, int index)
+        {
+            this.id = id;
+            this.index = index;
+        }
+
+    }
+}

@@ -1,0 +1,4 @@
+namespace XMLPrinter.DOM
+{
+    public delegate void IdPositionHandler(object sender, IdPosEventArgs e);
+}
