@@ -2,7 +2,7 @@ using System;
 
 namespace XMLPrinter.DOM
 {
-    public class IdEventArgs : EventArgs
+    public partial class IdEventArgs : EventArgs
     {
         private readonly string mIdentifier;
 

@@ -5,7 +5,7 @@ namespace XMLPrinter.DOM
     /// <summary>
     /// IdEventArgs class
     /// </summary>
-    public class IdEventArgs : EventArgs
+    public partial class IdEventArgs : EventArgs
     {
         /// <summary>
         /// Id of string

@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace XMLPrinter.DOM
 {
-    public class IdPosEventArgs : EventArgs
+    public partial class IdPosEventArgs : EventArgs
     {
         private readonly string mIdentifier;
         private readonly Point mPos;

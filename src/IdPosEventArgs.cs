@@ -2,7 +2,7 @@ using System;
 
 namespace XMLPrinter.DOM
 {
-    public class IdPosEventArgs : EventArgs
+    public partial class IdPosEventArgs : EventArgs
     {
         public readonly string id;
         public readonly int index;

@@ -136,10 +136,10 @@ namespace XMLPrinter.DOM.Definition
                         return pos;
 
                     // + -
-                    if ((formula[pos] == '+' || formula[pos] == '-') && (opPos == -1 || formula[opPos] == '*' || formula[opPos] == '/'))
+                    if ((formula[pos] == '+' || formula[pos] == '-') && (opPos == -1 || "+-*/".IndexOf(formula[opPos]) != -1))
                         opPos = pos;
                     // * /
-                    else if ((formula[pos] == '*' || formula[pos] == '/') && opPos == -1)
+                    else if ((formula[pos] == '*' || formula[pos] == '/') && (opPos == -1 || formula[opPos] == '*' || formula[opPos] == '/'))
                         opPos = pos;
                     // comparison
                     else if (formula[pos] == '=' || formula[pos] == '<' || formula[pos] == '>')

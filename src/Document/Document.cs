@@ -63,7 +63,7 @@ namespace XMLPrinter.DOM.Document
 
             dpi = int.Parse(printjob.Attributes.GetNamedItem("dpi").Value);
 
-            baseDir = System.IO.Path.GetDirectoryName(filename) + "\\";
+            baseDir = System.IO.Path.GetDirectoryName(filename) + System.IO.Path.DirectorySeparatorChar;
 
             XmlNodeList list = printjob.GetElementsByTagName("page");
             foreach(XmlElement elem in list)

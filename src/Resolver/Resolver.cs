@@ -53,7 +53,7 @@ namespace XMLPrinter.DOM.Resolver
                             continue;
                         if (f.FontSize > 0 && f.FontSize != e.FontSize)
                             continue;
-                        if (f.Style != System.Drawing.FontStyle.Regular && f.FStyle != e.Style)
+                        if (f.Style != FontStyleEx.NoMatter && f.FStyle != e.Style)
                             continue;
                         return e;
                     }
