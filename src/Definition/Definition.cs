@@ -180,6 +180,8 @@ namespace XMLPrinter.DOM.Definition
 		{
 			string key = "struct:" + id;
 			int pos = sortedIds.IndexOf(key) + (down ? 1 : -1);
+			if(pos < 0 || pos >= sortedIds.Count)
+				throw new ArgumentOutOfRangeException("id");
 			sortedIds.Remove(key);
 			sortedIds.Insert(pos, key);
 			
@@ -193,6 +195,8 @@ namespace XMLPrinter.DOM.Definition
 		{
 			string key = "field:" + id;
 			int pos = sortedIds.IndexOf(key) + (down ? 1 : -1);
+			if(pos < 0 || pos >= sortedIds.Count)
+				throw new ArgumentOutOfRangeException("id");
 			sortedIds.Remove(key);
 			sortedIds.Insert(pos, key);
 			

@@ -224,11 +224,11 @@ namespace XMLPrinter.DOM.Definition
         public virtual bool AddField(FieldType t)
         {
             // Numbering starts at 2. For example, if newFieldId is "Campo" and "Campo" and
-            // "Campo2" both exist, the result is "Campo3". Only field ids are checked here, not
-            // struct ids.
+            // "Campo2" both exist, the result is "Campo3". Struct ids are checked too, as in
+            // AddStruct.
             int newId = 2;
             String nextId = newFieldId;
-            while (fields.ContainsId(nextId)) nextId = newFieldId + (newId++);
+            while (fields.ContainsId(nextId) || structs.ContainsId(nextId)) nextId = newFieldId + (newId++);
             return AddField(t, nextId);
         }
 
@@ -319,8 +319,9 @@ namespace XMLPrinter.DOM.Definition
             String o = "field:" + id;
             // The target index is computed before the removal. For [a,b,c], moving a down gives
             // ind 1, the removal leaves [b,c], and the insert gives [b,a,c]. Moving the last entry
-            // down or the first entry up makes Insert throw ArgumentOutOfRangeException.
+            // down or the first entry up throws ArgumentOutOfRangeException and keeps the order.
             int ind = sortedIds.IndexOf(o) + (down ? 1 : -1);
+            if (ind < 0 || ind >= sortedIds.Count) throw new ArgumentOutOfRangeException("id");
             sortedIds.Remove(o);
             sortedIds.Insert(ind, o);
             // firstField is only set here and is never cleared when the field later moves away
@@ -331,19 +332,18 @@ namespace XMLPrinter.DOM.Definition
             if (FieldMoved_ != null)
                 FieldMoved_(this, new IdPosEventArgs(id, ind));
             OnChange(this, EventArgs.Empty);
-            OnFieldMoved(id, ind);
         }
 
         public virtual void MoveStruct(String id, bool down)
         {
             String o = "struct:" + id;
             int ind = sortedIds.IndexOf(o) + (down ? 1 : -1);
+            if (ind < 0 || ind >= sortedIds.Count) throw new ArgumentOutOfRangeException("id");
             sortedIds.Remove(o);
             sortedIds.Insert(ind, o);
             if (StructMoved_ != null)
                 StructMoved_(this, new IdPosEventArgs(id, ind));
             OnChange(this, EventArgs.Empty);
-            OnStructMoved(id, ind);
         }
 
         internal virtual bool RenameField(String oldId, String newId)

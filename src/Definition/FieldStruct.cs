@@ -273,14 +273,15 @@ namespace XMLPrinter.DOM.Definition
                     // Rejects an ID that FieldKeys already lists for this struct's children.
                     if (FieldKeys.Contains(value))
                         throw new ArgumentException("Specified id is already id of one child fields. (\"" + value + "\")");
-                    // A nested struct asks its parent container to rename it and then takes the
-                    // new ID without looking at the returned value. A top-level struct changes its
-                    // ID only when Definition.RenameStruct returns true.
+                    // A nested struct changes its ID only when its parent container's RenameField
+                    // returns true, a top-level struct only when Definition.RenameStruct does.
                     if (def == null && parent != null)
                     {
-                        parent.RenameField(id, value);
-                        id = value;
-                        OnChange(this, EventArgs.Empty);
+                        if (parent.RenameField(id, value))
+                        {
+                            id = value;
+                            OnChange(this, EventArgs.Empty);
+                        }
                     }
                     else
                     {

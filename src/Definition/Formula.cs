@@ -104,7 +104,7 @@ namespace XMLPrinter.DOM.Definition
                 if (formula.StartsWith("SPLIT("))
                     return new SplitFunction(formula.Substring(6, FindClosingBracket(formula, 5) - 6));
                 // number
-                return new NumberLiteral(Double.Parse(formula));
+                return new NumberLiteral(Double.Parse(formula, NumberFormatInfo.InvariantInfo));
             }
             return null;
         }
@@ -190,6 +190,21 @@ namespace XMLPrinter.DOM.Definition
                     pos++;
             }
             return pos;
+        }
+
+        /// <summary>
+        /// Index of the first ',' from start on that is not inside a quoted string, or -1.
+        /// </summary>
+        private static int IndexOfComma(string str, int start)
+        {
+            for (int pos = start; pos < str.Length; pos++)
+            {
+                if (str[pos] == '\'')
+                    pos = FindClosingApostrophe(str, pos);
+                else if (str[pos] == ',')
+                    return pos;
+            }
+            return -1;
         }
 
         public Literal Root
@@ -489,10 +504,11 @@ namespace XMLPrinter.DOM.Definition
                 else // < >
                 {
                     // cast string to double and compare
-                    if (result1 is double && result2 is string)
-                        result2 = double.Parse((string)result2);
-                    if (result2 is double && result1 is string)
-                        result1 = double.Parse((string)result1);
+                    double parsed;
+                    if (result1 is double && result2 is string && double.TryParse((string)result2, out parsed))
+                        result2 = parsed;
+                    if (result2 is double && result1 is string && double.TryParse((string)result1, out parsed))
+                        result1 = parsed;
 
                     if (result1.GetType() != result2.GetType())
                         return false;
@@ -604,23 +620,23 @@ namespace XMLPrinter.DOM.Definition
 
             public SubstrFunction(string str)
             {
-                int pos = str.IndexOf(',');
+                int pos = IndexOfComma(str, 0);
 
                 int pos2 = str.IndexOf('(');
                 while (pos2 != -1 && pos2 < pos)
                 {
                     int pos3 = FindClosingBracket(str, pos2);
-                    pos = str.IndexOf(',', pos3);
+                    pos = IndexOfComma(str, pos3);
                     pos2 = str.IndexOf('(', pos3);
                 }
 
-                int pos4 = str.IndexOf(',', pos + 1);
+                int pos4 = IndexOfComma(str, pos + 1);
 
                 pos2 = str.IndexOf('(', pos);
                 while (pos2 != -1 && pos2 < pos4)
                 {
                     int pos5 = FindClosingBracket(str, pos2);
-                    pos4 = str.IndexOf(',', pos5);
+                    pos4 = IndexOfComma(str, pos5);
                     pos2 = str.IndexOf('(', pos5);
                 }
 
@@ -639,10 +655,13 @@ namespace XMLPrinter.DOM.Definition
 
             public override object Eval(XmlElement element)
             {
+                string value = lit.Eval(element).ToString();
+                if (start >= value.Length)
+                    return string.Empty;
                 if (length > 0)
-                    return lit.Eval(element).ToString().Substring(start, length);
+                    return value.Substring(start, Math.Min(length, value.Length - start));
                 else
-                    return lit.Eval(element).ToString().Substring(start);
+                    return value.Substring(start);
             }
 
             public override string ToString()
@@ -659,23 +678,23 @@ namespace XMLPrinter.DOM.Definition
 
             public SplitFunction(string str)
             {
-                int pos = str.IndexOf(',');
+                int pos = IndexOfComma(str, 0);
 
                 int pos2 = str.IndexOf('(');
                 while (pos2 != -1 && pos2 < pos)
                 {
                     int pos3 = FindClosingBracket(str, pos2);
-                    pos = str.IndexOf(',', pos3);
+                    pos = IndexOfComma(str, pos3);
                     pos2 = str.IndexOf('(', pos3);
                 }
 
-                int pos4 = str.IndexOf(',', pos + 1);
+                int pos4 = IndexOfComma(str, pos + 1);
 
                 pos2 = str.IndexOf('(', pos);
                 while (pos2 != -1 && pos2 < pos4)
                 {
                     int pos5 = FindClosingBracket(str, pos2);
-                    pos4 = str.IndexOf(',', pos5);
+                    pos4 = IndexOfComma(str, pos5);
                     pos2 = str.IndexOf('(', pos5);
                 }
 
@@ -705,23 +724,23 @@ namespace XMLPrinter.DOM.Definition
             public IfFunction(string str)
             {
                 // (...,...,...)
-                int pos = str.IndexOf(',');
+                int pos = IndexOfComma(str, 0);
 
                 int pos2 = str.IndexOf('(');
                 while (pos2 != -1 && pos2 < pos)
                 {
                     int pos3 = FindClosingBracket(str, pos2);
-                    pos = str.IndexOf(',', pos3);
+                    pos = IndexOfComma(str, pos3);
                     pos2 = str.IndexOf('(', pos3);
                 }
 
-                int pos4 = str.IndexOf(',', pos + 1);
+                int pos4 = IndexOfComma(str, pos + 1);
 
                 pos2 = str.IndexOf('(', pos);
                 while (pos2 != -1 && pos2 < pos4)
                 {
                     int pos5 = FindClosingBracket(str, pos2);
-                    pos4 = str.IndexOf(',', pos5);
+                    pos4 = IndexOfComma(str, pos5);
                     pos2 = str.IndexOf('(', pos5);
                 }
 

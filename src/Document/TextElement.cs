@@ -85,9 +85,9 @@ namespace XMLPrinter.DOM.Document
                 FontStyle fs = FontStyle.Regular;
                 if (xa.Value.Contains("bold")) 
                     fs |= FontStyle.Bold;
-                else if (xa.Value.Contains("italic")) 
+                if (xa.Value.Contains("italic")) 
                     fs |= FontStyle.Italic;
-                else if (xa.Value.Contains("underline")) 
+                if (xa.Value.Contains("underline")) 
                     fs |= FontStyle.Underline;
                 fontStyle = fs;
             }

@@ -63,6 +63,12 @@ namespace XMLPrinter.DOM.Tests
             Assert.Equal(new[] { "newfield", "newfield2" }, added);
             Assert.Equal(new[] { "field:newfield", "field:newfield2", "struct:newstruct" }, def.Keys);
             Assert.IsType<PathField>(def.GetField("newfield2"));
+
+            FieldStruct items = def.GetStruct("newstruct");
+            items.AddStruct("newstructfield");
+            items.AddField(FieldType.Text);
+            items.GetField(items.FieldKeys[0]).ID = "extra";
+            Assert.True(items.IsStruct("newstructfield"));
         }
 
         [Fact]
@@ -106,6 +112,26 @@ namespace XMLPrinter.DOM.Tests
 
             Assert.Equal(new[] { "field:number", "field:total", "field:logo", "field:line", "struct:items" }, def.Keys);
             Assert.Equal(2, moved.index);
+        }
+
+        [Fact]
+        public void MovesRaiseOneEventAndKeepEntriesThatCannotMove()
+        {
+            Definition.Definition def = TestFiles.LoadDefinition();
+            FieldStruct items = def.GetStruct("items");
+            int moved = 0;
+            items.FieldMoved += (s, e) => moved++;
+            items.StructMoved += (s, e) => moved++;
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => items.MoveStruct("sub", true));
+            Assert.True(items.IsStruct("sub"));
+            items.MoveField("price", false);
+            items.MoveStruct("sub", false);
+            Assert.Equal(2, moved);
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => def.MoveField("number", false));
+            Assert.Throws<ArgumentOutOfRangeException>(() => def.MoveStruct("items", true));
+            Assert.Equal(new[] { "field:number", "field:total", "field:line", "field:logo", "struct:items" }, def.Keys);
         }
 
         [Fact]

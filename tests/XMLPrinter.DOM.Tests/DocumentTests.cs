@@ -25,6 +25,7 @@ namespace XMLPrinter.DOM.Tests
             Assert.Equal(0xFF0000FF, text.Color);
             Assert.Equal("DejaVu Sans Mono", text.Family.Name);
             Assert.Equal("DejaVu Serif", page.TextElements[1].Family.Name);
+            Assert.Equal(FontStyle.Italic | FontStyle.Underline, page.TextElements[1].Style);
 
             PathElement path = page.PathElements[0];
             Assert.Equal(new[] { 10, 300, 130, 50 }, new[] { path.Left, path.Top, path.Width, path.Height });

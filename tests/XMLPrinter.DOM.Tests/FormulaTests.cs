@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using System.Xml;
 using Xunit;
 using XMLPrinter.DOM.Definition;
@@ -33,6 +35,29 @@ namespace XMLPrinter.DOM.Tests
             Assert.Equal("1", Eval("8/4/2"));
             Assert.Equal("8", Eval("8/2*2"));
             Assert.Equal("5.5", Eval("{qty}*{price}-1-1"));
+        }
+
+        [Fact]
+        public void CommasInStringArgumentsDoNotSplitArguments()
+        {
+            Assert.Equal("b", Eval("SPLIT('a,b,c',',',1)"));
+            Assert.Equal("many, more", Eval("IF({qty}>2,'many, more','few')"));
+            Assert.Equal("b,c", Eval("SUBSTR('a,b,c',2)"));
+        }
+
+        [Fact]
+        public void DecimalLiteralsAreReadAlikeInEveryCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("2", Eval("{price}-0.5"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace XMLPrinter.DOM.Tests
         public const string PrintJob = @"<printjob dpi='300'>
   <page>
     <text left='100' top='50' width='200' height='20' font-face='mono.ttf' font-size='10.5' font-style='bold' color='#FF0000FF'>Invoice</text>
-    <text left='300' top='80' width='50' height='20' font-face='DejaVu Serif' font-size='9'>12.00</text>
+    <text left='300' top='80' width='50' height='20' font-face='DejaVu Serif' font-size='9' font-style='italic underline'>12.00</text>
     <path width='1.5'>
       <line><point x='10' y='300'/><point x='110' y='300'/></line>
       <curve><point x='110' y='300'/><point x='120' y='320'/><point x='130' y='320'/><point x='140' y='350'/></curve>
