@@ -92,7 +92,7 @@ namespace XMLPrinter.DOM.Definition
             get { return relativeId != string.Empty; }
         }
 
-        internal Collection<string> TargetableFileds
+        internal Collection<string> TargetableFields
         {
             get { return container.GetTargetableFields(id); }
         }

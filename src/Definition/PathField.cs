@@ -96,7 +96,7 @@ namespace XMLPrinter.DOM.Definition
             if (o != null && o is Field)
             {
                 Field f = (Field)o;
-                return new TypeConverter.StandardValuesCollection(f.TargetableFileds);
+                return new TypeConverter.StandardValuesCollection(f.TargetableFields);
             }
             else return new StandardValuesCollection(new string[] { string.Empty });
         }
