@@ -47,45 +47,45 @@ namespace XMLPrinter.DOM.Definition
 			
 			XmlNodeList nodes = definitions[0].ChildNodes;
 			
-			Field itemf;
-			string ttype;
-			FieldStruct items;
+			Field field;
+			string type;
+			FieldStruct structure;
 			foreach (XmlElement node in nodes)
 			{
 				if(node.Name == "field")
 				{
-					ttype = node.Attributes.GetNamedItem("type").Value;
-					if(ttype == "text")
-						itemf = new TextField(this, node);
-					else if(ttype == "path")
-						itemf = new PathField(this, node);
-					else if(ttype == "image")
-						itemf = new ImageField(this, node);
+					type = node.Attributes.GetNamedItem("type").Value;
+					if(type == "text")
+						field = new TextField(this, node);
+					else if(type == "path")
+						field = new PathField(this, node);
+					else if(type == "image")
+						field = new ImageField(this, node);
 					else
-						throw new FormatException("The format of filed is not valid (wrong type (it's \"" + ttype + "\"))");
+						throw new FormatException("The format of filed is not valid (wrong type (it's \"" + type + "\"))");
 
-					if(fields.ContainsId(itemf.ID))
-						throw new FormatException("The field \"" + itemf.ID + "\" already exists");
+					if(fields.ContainsId(field.ID))
+						throw new FormatException("The field \"" + field.ID + "\" already exists");
 					
-					itemf.Changed += OnChange;
-					fields.Add(itemf);
-					sortedIds.Add("field:" + itemf.ID);
+					field.Changed += OnChange;
+					fields.Add(field);
+					sortedIds.Add("field:" + field.ID);
 					
-					OnFieldAdd(itemf.ID);
+					OnFieldAdd(field.ID);
 				}
 				else if(node.Name == "struct")
 				{
-					items = new FieldStruct(this, node);
+					structure = new FieldStruct(this, node);
 					
-					if(structs.ContainsId(items.ID))
-						throw new FormatException("The field \"" + items.ID + "\" already exists");
+					if(structs.ContainsId(structure.ID))
+						throw new FormatException("The field \"" + structure.ID + "\" already exists");
 					
-					items.Changed += OnChange;
-					structs.Add(items);
-					sortedIds.Add("struct:" + items.ID);
+					structure.Changed += OnChange;
+					structs.Add(structure);
+					sortedIds.Add("struct:" + structure.ID);
 					
 					if(StructAdded != null)
-						StructAdded(this, new IdEventArgs(items.ID, null));
+						StructAdded(this, new IdEventArgs(structure.ID, null));
 				}
 			}
 		}

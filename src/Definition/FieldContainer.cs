@@ -226,9 +226,9 @@ namespace XMLPrinter.DOM.Definition
             // Numbering starts at 2. For example, if newFieldId is "Campo" and "Campo" and
             // "Campo2" both exist, the result is "Campo3". Struct ids are checked too, as in
             // AddStruct.
-            int newId = 2;
+            int count = 2;
             String nextId = newFieldId;
-            while (fields.ContainsId(nextId) || structs.ContainsId(nextId)) nextId = newFieldId + (newId++);
+            while (fields.ContainsId(nextId) || structs.ContainsId(nextId)) nextId = newFieldId + (count++);
             return AddField(t, nextId);
         }
 
@@ -268,9 +268,9 @@ namespace XMLPrinter.DOM.Definition
 
         public virtual bool AddStruct(String fieldId)
         {
-            int newId = 2;
+            int count = 2;
             String nextId = fieldId;
-            while (structs.ContainsId(nextId) || fields.ContainsId(nextId)) nextId = fieldId + (newId++);
+            while (structs.ContainsId(nextId) || fields.ContainsId(nextId)) nextId = fieldId + (count++);
             FieldStruct nfs = new FieldStruct(this, nextId);
             nfs.Changed += new EventHandler(OnChange);
             structs.Add(nfs);
@@ -316,14 +316,14 @@ namespace XMLPrinter.DOM.Definition
 
         public virtual void MoveField(String id, bool down)
         {
-            String o = "field:" + id;
+            String key = "field:" + id;
             // The target index is computed before the removal. For [a,b,c], moving a down gives
             // ind 1, the removal leaves [b,c], and the insert gives [b,a,c]. Moving the last entry
             // down or the first entry up throws ArgumentOutOfRangeException and keeps the order.
-            int ind = sortedIds.IndexOf(o) + (down ? 1 : -1);
+            int ind = sortedIds.IndexOf(key) + (down ? 1 : -1);
             if (ind < 0 || ind >= sortedIds.Count) throw new ArgumentOutOfRangeException("id");
-            sortedIds.Remove(o);
-            sortedIds.Insert(ind, o);
+            sortedIds.Remove(key);
+            sortedIds.Insert(ind, key);
             // firstField is only set here and is never cleared when the field later moves away
             // from the top.
             if (ind == 0) {
@@ -336,11 +336,11 @@ namespace XMLPrinter.DOM.Definition
 
         public virtual void MoveStruct(String id, bool down)
         {
-            String o = "struct:" + id;
-            int ind = sortedIds.IndexOf(o) + (down ? 1 : -1);
+            String key = "struct:" + id;
+            int ind = sortedIds.IndexOf(key) + (down ? 1 : -1);
             if (ind < 0 || ind >= sortedIds.Count) throw new ArgumentOutOfRangeException("id");
-            sortedIds.Remove(o);
-            sortedIds.Insert(ind, o);
+            sortedIds.Remove(key);
+            sortedIds.Insert(ind, key);
             if (StructMoved_ != null)
                 StructMoved_(this, new IdPosEventArgs(id, ind));
             OnChange(this, EventArgs.Empty);
@@ -363,8 +363,8 @@ namespace XMLPrinter.DOM.Definition
                 }
                 // FieldChanged carries both the old id and the new id.
                 if (FieldChanged_ != null) FieldChanged_(this, new IdEventArgs(oldId, newId));
-                String o = "field:" + oldId;
-                int ind = sortedIds.IndexOf(o);
+                String key = "field:" + oldId;
+                int ind = sortedIds.IndexOf(key);
                 // Replacing the entry at the same index keeps the item's place in the display
                 // order.
                 sortedIds.RemoveAt(ind);
@@ -378,8 +378,8 @@ namespace XMLPrinter.DOM.Definition
         {
             if (structs.ContainsId(newId) || fields.ContainsId(newId)) throw new Exception("The id \"" + newId + "\" already exists");
             if (StructChanged_ != null) StructChanged_(this, new IdEventArgs(oldId, newId));
-            String o = "struct:" + oldId;
-            int ind = sortedIds.IndexOf(o);
+            String key = "struct:" + oldId;
+            int ind = sortedIds.IndexOf(key);
             sortedIds.RemoveAt(ind);
             sortedIds.Insert(ind, "struct:" + newId);
             OnChange(this, EventArgs.Empty);
