@@ -32,7 +32,7 @@ namespace XMLPrinter.DOM
 						return new Vector(xv, yv);
 					}
 				} catch {}
-				throw new ArgumentException("Can not convert '" + (string)value + "' to type Vector");
+				throw new ArgumentException("Can not convert '" + value + "' to type Vector");
 			}
 			return base.ConvertFrom(context, info, value);
 		}

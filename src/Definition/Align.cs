@@ -52,7 +52,7 @@ namespace XMLPrinter.DOM.Definition
 					alignType |= AlignType.Right;
 				else if(splat[c] == "bottom")
 					alignType |= AlignType.Bottom;
-				else if(splat[c] == "none") { alignType = alignType; } // NOTE: for correct setting the 'none' word
+				else if(splat[c] == "none") { } // NOTE: for correct setting the 'none' word
 				else
 					throw new FormatException("One of align parameters is invalid (" + splat[c] + ")");
 			}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
-using System.Collections;
 using System.Drawing;
 
 namespace XMLPrinter.DOM.Definition
@@ -30,8 +29,7 @@ namespace XMLPrinter.DOM.Definition
             {
                 result[i + 1] = members[i].Name;
             }
-            return new TypeConverter.StandardValuesCollection(
-                (ICollection)result);
+            return new TypeConverter.StandardValuesCollection(result);
         }
     }
 }

@@ -120,17 +120,15 @@ namespace XMLPrinter.DOM.Document
                 {
                     try
                     {
-                        FontFamily family = new FontFamily(name);
-                        fontsDict[name] = family;
-                        fontFamily = family;
+                        fontFamily = new FontFamily(name);
+                        fontsDict[name] = fontFamily;
                     }
                     catch (ArgumentException) { }
                 }
                 if (fontFamily == null)
                 {
-                    FontFamily sans = FontFamily.GenericSansSerif;
-                    fontsDict[name] = sans;
-                    fontFamily = sans;
+                    fontFamily = FontFamily.GenericSansSerif;
+                    fontsDict[name] = fontFamily;
                 }
             }
             return fontFamily;
